@@ -93,7 +93,7 @@ namespace CallaNix {
                 Margin = new Thickness(15, 10, 15, 10)
             };
 
-            StackPanel carousel = new StackPanel();
+            StackPanel contentPanel = new StackPanel();
 
             // Welcome Text
             TextBlock welcomeTitle = new TextBlock {
@@ -101,17 +101,17 @@ namespace CallaNix {
                 FontSize = 18, FontWeight = FontWeights.Bold,
                 Foreground = textLight, Margin = new Thickness(0, 0, 0, 8)
             };
-            carousel.Children.Add(welcomeTitle);
+            contentPanel.Children.Add(welcomeTitle);
 
             TextBlock welcomeDesc = new TextBlock {
                 Text = "Ez a program telepíti a Melvotro Launchert a számítógépedre. A launcher segítségével letöltheted a Fortnite v12.41 klienst és közvetlenül csatlakozhatsz a szerverhez.",
                 FontSize = 12, Foreground = textMuted, TextWrapping = TextWrapping.Wrap,
                 Margin = new Thickness(0, 0, 0, 20)
             };
-            carousel.Children.Add(welcomeDesc);
+            contentPanel.Children.Add(welcomeDesc);
 
             // Install Directory Selector
-            carousel.Children.Add(new TextBlock { Text = "Telepítési Mappa:", FontSize = 12, Foreground = textMuted, Margin = new Thickness(0, 0, 0, 4) });
+            contentPanel.Children.Add(new TextBlock { Text = "Telepítési Mappa:", FontSize = 12, Foreground = textMuted, Margin = new Thickness(0, 0, 0, 4) });
             Grid dirGrid = new Grid { Margin = new Thickness(0, 0, 0, 15) };
             dirGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             dirGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(100) });
@@ -135,17 +135,17 @@ namespace CallaNix {
             Grid.SetColumn(btnBrowse, 1);
             dirGrid.Children.Add(btnBrowse);
 
-            carousel.Children.Add(dirGrid);
+            contentPanel.Children.Add(dirGrid);
 
             // Shortcuts Options
             chkDesktop = new CheckBox { Content = "Asztali parancsikon létrehozása (Desktop Shortcut)", Foreground = textLight, FontSize = 12, IsChecked = true, Margin = new Thickness(0, 0, 0, 8) };
-            carousel.Children.Add(chkDesktop);
+            contentPanel.Children.Add(chkDesktop);
 
             chkStartMenu = new CheckBox { Content = "Start menü parancsikon létrehozása", Foreground = textLight, FontSize = 12, IsChecked = true, Margin = new Thickness(0, 0, 0, 8) };
-            carousel.Children.Add(chkStartMenu);
+            contentPanel.Children.Add(chkStartMenu);
 
             chkRunAfter = new CheckBox { Content = "A Melvotro Fortnite Launcher elindítása a telepítés után", Foreground = primaryCyan, FontSize = 12, IsChecked = true, Margin = new Thickness(0, 0, 0, 15) };
-            carousel.Children.Add(chkRunAfter);
+            contentPanel.Children.Add(chkRunAfter);
 
             // Progress bar
             prgInstall = new ProgressBar {
@@ -156,12 +156,12 @@ namespace CallaNix {
                 Margin = new Thickness(0, 0, 0, 6),
                 Visibility = Visibility.Hidden
             };
-            carousel.Children.Add(prgInstall);
+            contentPanel.Children.Add(prgInstall);
 
             txtStatus = new TextBlock { Text = "", FontSize = 11, Foreground = textMuted, Margin = new Thickness(0, 0, 0, 0) };
-            carousel.Children.Add(txtStatus);
+            contentPanel.Children.Add(txtStatus);
 
-            contentBorder.Child = carousel;
+            contentBorder.Child = contentPanel;
             Grid.SetRow(contentBorder, 1);
             mainGrid.Children.Add(contentBorder);
 
