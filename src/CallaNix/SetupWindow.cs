@@ -264,7 +264,7 @@ namespace CallaNix {
 
                     UpdateProgress(100, "✓ A telepítés sikeresen befejeződött!");
 
-                    this.Dispatcher.Invoke((Action)delegate {
+                    this.Dispatcher.Invoke(delegate {
                         MessageBox.Show("A Melvotro Fortnite Launcher sikeresen telepítve lett a számítógépedre!", "Telepítés Kész", MessageBoxButton.OK, MessageBoxImage.Information);
                         
                         if (runAfter && File.Exists(targetExe)) {
@@ -277,7 +277,7 @@ namespace CallaNix {
                         this.Close();
                     });
                 } catch (Exception ex) {
-                    this.Dispatcher.Invoke((Action)delegate {
+                    this.Dispatcher.Invoke(delegate {
                         txtStatus.Text = "Hiba történt a telepítés során: " + ex.Message;
                         btnInstall.IsEnabled = true;
                         btnCancel.IsEnabled = true;
@@ -288,7 +288,7 @@ namespace CallaNix {
         }
 
         private void UpdateProgress(int val, string text) {
-            this.Dispatcher.Invoke((Action)delegate {
+            this.Dispatcher.Invoke(delegate {
                 prgInstall.Value = val;
                 txtStatus.Text = text;
             });
