@@ -287,19 +287,19 @@ namespace CallaNix {
             });
         }
 
-        private void UpdateProgress(int val, string text) {
+        private void UpdateProgress(int percent, string text) {
             this.Dispatcher.Invoke(delegate {
-                prgInstall.Value = val;
+                prgInstall.Value = percent;
                 txtStatus.Text = text;
             });
         }
 
         private void CreateShortcut(string shortcutPath, string targetPath, string workingDir) {
             try {
-                Type t = Type.GetTypeFromProgID("WScript.Shell");
-                if (t != null) {
-                    dynamic obj = Activator.CreateInstance(t);
-                    dynamic shortcut = obj.CreateShortcut(shortcutPath);
+                Type shellType = Type.GetTypeFromProgID("WScript.Shell");
+                if (shellType != null) {
+                    dynamic shell = Activator.CreateInstance(shellType);
+                    dynamic shortcut = shell.CreateShortcut(shortcutPath);
                     shortcut.TargetPath = targetPath;
                     shortcut.WorkingDirectory = workingDir;
                     shortcut.Description = "Melvotro Fortnite Launcher - Chapter 2 Season 2 (v12.41)";
